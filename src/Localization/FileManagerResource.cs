@@ -1,0 +1,5 @@
+namespace ValdeRa.ZalnoLor.FileManager.Localization;
+
+public class FileManagerResource
+{
+}
