@@ -46,6 +46,7 @@ public partial class FileGalleryDialog : FileManagerComponentBase
     private List<FileItemDto> _fileItems = new();
     private FileItemDto? _selectedItem;
     private bool _isLoading;
+    private bool _loadFailed;
     private int _currentPage = 1;
     private string? _searchKeyword;
     private int _totalCount;
@@ -72,6 +73,7 @@ public partial class FileGalleryDialog : FileManagerComponentBase
         // The loading flag and StateHasChanged before the await let the spinner render while the
         // request runs.
         _isLoading = true;
+        _loadFailed = false;
         StateHasChanged();
 
         try
@@ -97,6 +99,7 @@ public partial class FileGalleryDialog : FileManagerComponentBase
         catch
         {
             _fileItems = new List<FileItemDto>();
+            _loadFailed = true;
         }
         finally
         {
